@@ -25,6 +25,7 @@ namespace AlvaLin
             ");
             Thread.Sleep(1000);
             var url = "https://raw.githubusercontent.com/example-owner/app-releases/master/";
+            if (args.Length > 0) url = args[0];
             Console.WriteLine("Bat dau thuc hien tai file tu: " + url);
             Console.WriteLine("-------------------------------");
 
