@@ -40,9 +40,10 @@ check "J4 the updated BeldeBex.Win.exe is started" 'grep -q "BeldeBex.Win starte
 
 rm "$tmp/release/Model.xafml"
 mkdir "$tmp/run2"
+echo old > "$tmp/run2/Model.xafml"
 update run2
-check "J3 a failed download is reported and the update goes on" \
-    'grep -q "Phat sinh loi: .*404" out.txt && cmp -s ModulesVersionInfo "$tmp/release/ModulesVersionInfo" && grep -q "BeldeBex.Win started" out.txt'
+check "J3 a failed download is reported, keeps the old copy, and the update goes on" \
+    'grep -q "Phat sinh loi: .*404" out.txt && grep -qx old Model.xafml && cmp -s ModulesVersionInfo "$tmp/release/ModulesVersionInfo" && grep -q "BeldeBex.Win started" out.txt'
 
 echo "$passed passed, $failed failed"
 [ $failed -eq 0 ]

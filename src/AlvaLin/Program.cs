@@ -34,11 +34,6 @@ namespace AlvaLin
             {
                 var appPath = Environment.CurrentDirectory;
                 var dest = appPath + string.Format(@"\{0}", file);
-                if(File.Exists(dest))
-                {
-                    File.Delete(dest);
-                }
-
                 var urlDow = url + file;
                 try
                 {
@@ -50,7 +45,12 @@ namespace AlvaLin
                     WebClient Client = new WebClient();
                     Client.Headers.Add("User-Agent", "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
 
-                    Client.DownloadFile(uri, appPath + string.Format(@"\{0}", file));
+                    Client.DownloadFile(uri, appPath + string.Format(@"\{0}.tmp", file));
+                    if(File.Exists(dest))
+                    {
+                        File.Delete(dest);
+                    }
+                    File.Move(dest + ".tmp", dest);
                     Console.WriteLine("Hoan thanh tai file: " + file);
                     Console.WriteLine("-------------------------------");
                 }
