@@ -45,7 +45,7 @@ namespace AlvaLin
                     WebClient Client = new WebClient();
                     Client.Headers.Add("User-Agent", "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
 
-                    Client.DownloadFile(uri, appPath + string.Format(@"\{0}.tmp", file));
+                    Client.DownloadFile(uri, dest + ".tmp");
                     if(File.Exists(dest))
                     {
                         File.Delete(dest);
