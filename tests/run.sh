@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# End-to-end test of AlvaLin's jobs (J1-J4) against the stand-ins in stubs/, all on 127.0.0.1.
+# End-to-end test of AlvaLin's jobs against the stand-ins in stubs/, all on 127.0.0.1.
 set -u
 root=$(cd "$(dirname "$0")/.." && pwd)
 tmp=$(mktemp -d)
@@ -34,15 +34,15 @@ sleeper=$!
 update run1
 wait $sleeper
 killed=$?
-check "J1 the running BeldeBex.Win is stopped" '[ $killed -eq 137 ]'
-check "J2 the nine files are the served ones" '(for f in $files; do cmp -s $f "$tmp/release/$f" || exit 1; done)'
-check "J4 the updated BeldeBex.Win.exe is started" 'grep -q "BeldeBex.Win started" out.txt'
+check "the running BeldeBex.Win is stopped" '[ $killed -eq 137 ]'
+check "the nine files are the served ones" '(for f in $files; do cmp -s $f "$tmp/release/$f" || exit 1; done)'
+check "the updated BeldeBex.Win.exe is started" 'grep -q "BeldeBex.Win started" out.txt'
 
 rm "$tmp/release/Model.xafml"
 mkdir "$tmp/run2"
 echo old > "$tmp/run2/Model.xafml"
 update run2
-check "J3 a failed download is reported, keeps the old copy, and the update goes on" \
+check "a failed download is reported, keeps the old copy, and the update goes on" \
     'grep -q "Phat sinh loi: .*404" out.txt && grep -qx old Model.xafml && cmp -s ModulesVersionInfo "$tmp/release/ModulesVersionInfo" && grep -q "BeldeBex.Win started" out.txt'
 
 echo "$passed passed, $failed failed"
